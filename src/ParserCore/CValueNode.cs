@@ -1,0 +1,56 @@
+namespace DalnoRel.Service.Parser.ParserCore
+{
+    /// <summary>
+    /// Constant leaf of the expression tree; the value can be changed later through Value.
+    /// </summary>
+    public class CValueNode : CExpressionNode
+    {
+        private double m_dValue;
+
+        public CValueNode(double Value) 
+        {
+            m_dValue = Value;
+        }
+
+        /// <summary>
+        /// Leaves the value at 0.
+        /// </summary>
+        public CValueNode()
+        {
+        }
+
+        public override double Calculate(CExecutor Executor)
+        {
+            return (m_dValue);
+        }
+
+        public override void Statistic(CExecutor Executor, ref FormulaStatistic formulaStatistic)
+        {
+        }
+
+        public override string ToString(CExecutor Executor)
+        {
+            // Formats with the current culture, so the decimal mark may be a comma and the text
+            // may not parse back.
+            return (m_dValue.ToString());
+        }
+
+        public override void ReplaceData(double data)
+        {
+            // Do nothing
+        }
+
+        public double Value
+        {
+            get
+            {
+                return (m_dValue);
+            }
+            set
+            {
+                m_dValue = value;
+            }
+        }
+
+    }
+}
