@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using DalnoRel.Service.Parser.ParserCore.TraceEnum;
+using static DalnoRel.Service.Parser.ParserCore.TraceEnum;
 
 namespace DalnoRel.Service.Parser
 {

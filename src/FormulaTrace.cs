@@ -1,4 +1,4 @@
-using DalnoRel.Service.Parser.ParserCore.TraceEnum;
+using static DalnoRel.Service.Parser.ParserCore.TraceEnum;
 
 namespace DalnoRel.Service.Parser
 {

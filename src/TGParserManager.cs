@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DalnoRel.Service.Parser.ParserCore.TraceEnum;
+using static DalnoRel.Service.Parser.ParserCore.TraceEnum;
 
 
 

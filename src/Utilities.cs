@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Controls;
-using DalnoRel.Service.Parser.ParserCore.TraceEnum;
+using static DalnoRel.Service.Parser.ParserCore.TraceEnum;
 
 
 

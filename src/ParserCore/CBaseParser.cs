@@ -203,7 +203,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         {
             if (Token.TokenClass == CToken.ETokenClass.Number)
             {
-                Token.TokenType = CToken.ETokenType.cNumber;
+                Token.TokenType = (int)CToken.ETokenType.cNumber;
             }
         }
 
@@ -211,7 +211,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         {
             if (Token.TokenClass == CToken.ETokenClass.Array)
             {
-                Token.TokenType = CToken.ETokenType.cArray;
+                Token.TokenType = (int)CToken.ETokenType.cArray;
             }
         }
 
@@ -851,7 +851,7 @@ namespace DalnoRel.Service.Parser.ParserCore
                 if ((bTokenFound == false))
                 {
                     Token.TokenClass = CToken.ETokenClass.EOF;
-                    Token.TokenType = CToken.ETokenType.cEOF;
+                    Token.TokenType = (int)CToken.ETokenType.cEOF;
                     EndOfParsingReport();
                 }
             }

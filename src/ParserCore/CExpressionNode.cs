@@ -73,54 +73,6 @@ namespace DalnoRel.Service.Parser.ParserCore
 
     }
 
-    public class CValueNode : CExpressionNode
-    {
-        private double m_Value;
-
-        public CValueNode(double Value)
-        {
-            m_Value = Value;
-        }
-
-        public CValueNode()
-        {
-
-        }
-
-        public override double Calculate(CExecutor Executor)
-        {
-            return (m_Value);
-        }
-
-        public override void Statistic(CExecutor Executor, ref FormulaStatistic formulaStatistic)
-        {
-
-        }
-
-        public override string ToString(CExecutor Executor)
-        {
-            return (m_Value.ToString());
-        }
-
-        public double Value
-        {
-            get { return (m_Value); }
-
-            set { m_Value = value; }
-        }
-
-        /// <summary>
-        /// Lets ChangeValue alter a constant in place without parsing the expression again.
-        /// </summary>
-        public override void ReplaceData(double data)
-        {
-            this.m_Value = data;
-        }
-
-    }
-
-
-
     public abstract class CNamedNode : CExpressionNode
     {
         private string m_sName = "";

@@ -38,64 +38,64 @@ namespace DalnoRel.Service.Parser.ParserCore
 
             switch (Token.TokenType)
             {
-                case CToken.ETokenType.cEqual1:
+                case (int)CToken.ETokenType.cEqual1:
                     m_Operation = CSimpexToken.ETokenType.IsEqual;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cInEqual:
+                case (int)CToken.ETokenType.cInEqual:
                     m_Operation = CSimpexToken.ETokenType.IsNotEqual;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsNotEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cLess:
+                case (int)CToken.ETokenType.cLess:
                     m_Operation = CSimpexToken.ETokenType.IsLessAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsLess);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cBigger:
+                case (int)CToken.ETokenType.cBigger:
                     m_Operation = CSimpexToken.ETokenType.IsBiggerAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsBigger);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cBiggerOrEqual:
+                case (int)CToken.ETokenType.cBiggerOrEqual:
                     m_Operation = CSimpexToken.ETokenType.IsBiggerOrEqualAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsBiggerOrEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cLessOrEqual:
+                case (int)CToken.ETokenType.cLessOrEqual:
                     m_Operation = CSimpexToken.ETokenType.IsLessOrEqualAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsLessOrEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cPower:
+                case (int)CToken.ETokenType.cPower:
                     m_Operation = CSimpexToken.ETokenType.Power;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.Power);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cModulo:
+                case (int)CToken.ETokenType.cModulo:
                     m_Operation = CSimpexToken.ETokenType.Modulo;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.Modulo);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case CToken.ETokenType.cEOF:
+                case (int)CToken.ETokenType.cEOF:
                     break;
 
-                case CToken.ETokenType.cEOL:
+                case (int)CToken.ETokenType.cEOL:
                     break;
 
-                case CToken.ETokenType.cSemi1:
+                case (int)CToken.ETokenType.cSemi1:
                     break;
 
-                case CToken.ETokenType.cSemi2:
+                case (int)CToken.ETokenType.cSemi2:
                     break;
 
                 // The literal 26 is a token type that ends the expression the same way EOF does.
@@ -104,7 +104,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 
                 default:
                     if ((Token.TokenClass == CToken.ETokenClass.Symbol) &&
-                                 (Token.TokenType == CToken.ETokenType.cNone))
+                                 (Token.TokenType == (int)CToken.ETokenType.cNone))
                     {
                         // The symbol's character code goes into the message in hex, so characters
                         // that cannot be printed can still be identified.
@@ -144,7 +144,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 
             // The conditional is checked after any operator, so it applies to the whole
             // comparison.
-            if (Token.TokenType == CToken.ETokenType.cIf)
+            if (Token.TokenType == (int)CToken.ETokenType.cIf)
             {
                 m_SimpexIf = new CSimpexIf(this);
                 m_SimpexIf.Parse(Executor, Parser, ref Token);

@@ -35,9 +35,12 @@ namespace DalnoRel.Service.Parser.ParserCore
             return (m_dValue.ToString());
         }
 
+        /// <summary>
+        /// Lets ChangeValue alter a constant in place without parsing the expression again.
+        /// </summary>
         public override void ReplaceData(double data)
         {
-            // Do nothing
+            m_dValue = data;
         }
 
         public double Value

@@ -141,6 +141,22 @@ namespace DalnoRel.Service.Parser.TriggerParser
 
             // *****************
             EndOfTokenTypeValue,
+
+            // Codes of number, array and end-of-file tokens, past the values above.
+            Number,
+            Array,
+            EOF,
+
+            // The names the parsers use for the operators and brackets above.
+            EvalAnd = OperatorAnd,
+            EvalOr = OperatorOr,
+            EvalNot = OperatorNot,
+            FuncDelay = OperatorDelay,
+            CombinationComma = OperatorComma,
+            CombinationLeftParen = OperatorOpenBracket,
+            CombinationRightParen = OperatorCloseBracket,
+            OpenBrace = OperatorOpenBracket,
+            CloseBrace = OperatorCloseBracket,
         }
 
         public enum ETokenClass
