@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using DalnoRel.Service.Parser;
+using DalnoRel.Service.Parser.ParserBasic;
+using DalnoRel.Service.Parser.ParserCore;
+using Xunit;
+
+// The runners copy their errors into ParserManager.Instance, which the tests share.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DalnoRel.Service.Parser.Tests
+{
+    public class FormulaTests
+    {
+        private static TimeInformation Time(double start, double end, double step)
+        {
+            return new TimeInformation { StartTime = start, EndTime = end, SamplingTime = step };
+        }
+
+        private static ParserManager Manager()
+        {
+            ParserManager manager = ParserManager.Instance;
+            manager.Waveform = new BasicWaveForm();
+            return manager;
+        }
+
+        private static double[] Ys(string formula, double start = 0, double end = 1, double step = 0.25)
+        {
+            List<Point> points = new List<Point>();
+            Assert.True(Manager().GeneratePoints(formula, Time(start, end, step), ref points));
+            return points.Select(p => p.Y).ToArray();
+        }
+
+        [Fact]
+        public void FormulaGivesOnePointPerSample()
+        {
+            ParserManager manager = Manager();
+            List<Point> points = new List<Point>();
+
+            Assert.True(manager.GeneratePoints("2*x", Time(0, 1, 0.25), ref points));
+            Assert.Equal(new[] { new Point(0, 0), new Point(0.25, 0.5), new Point(0.5, 1), new Point(0.75, 1.5) }, points);
+
+            Assert.Equal(4, manager.GetPoints("2*x", Time(0, 1, 0.25)));
+            double[] list = new double[5];
+            Assert.True(manager.GeneratePoints("y=2*x", Time(0, 1, 0.25), 1, ref list));
+            Assert.Equal(new[] { 0, 0, 0.5, 1, 1.5 }, list);
+
+            Assert.True(manager.GeneratePoints("2*x", Time(0, 1, 0.25), 10, ref points));
+            Assert.Equal(new[] { 10, 10.25, 10.5, 10.75 }, points.Select(p => p.X));
+        }
+
+        [Fact]
+        public void FunctionsAndConditionalsAreEvaluated()
+        {
+            Assert.Equal(new[] { 0.5, 0.5, 0.5, 0.75 }, Ys("max(x,0.5)"));
+            Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("x>0.3?1:0"));
+        }
+
+        [Fact]
+        public void RejectedFormulaReportsErrorAndPosition()
+        {
+            ParserManager manager = Manager();
+            List<Point> points = new List<Point>();
+
+            Assert.False(manager.GeneratePoints("x+*2", Time(0, 1, 0.25), ref points));
+            Assert.Equal("Missing operator", manager.GetErrorString(0));
+            Assert.Equal(4, manager.GetErrorPosition("x+*2"));
+        }
+
+        [Fact]
+        public void ManyRepeatsSampleOnlyTheEdgeCycles()
+        {
+            ParserManager manager = Manager();
+            List<Point> points = new List<Point>();
+
+            // One cycle of 1 s in a 10 s component: x up to 3 and from 7 on.
+            Assert.True(manager.GeneratePoints(1, 10, 100, "x", Time(0, 10, 0.25), ref points));
+            Assert.Equal(25, points.Count);
+            Assert.DoesNotContain(points, p => p.X > 3 && p.X < 7);
+
+            Assert.True(manager.GeneratePoints4Formula(1, 1, 1, "x", Time(1, 2, 0.25), ref points));
+            Assert.Equal(new[] { new Point(1, 0), new Point(1.25, 0.25), new Point(1.5, 0.5), new Point(1.75, 0.75) }, points);
+        }
+
+        [Fact]
+        public void ImportedPointsAreRepeated()
+        {
+            List<Point> source = new List<Point> { new Point(0, 1), new Point(0.5, 2) };
+            List<Point> points = new List<Point>();
+
+            Manager().GeneratePoints4Imported(3, source, ref points);
+            Assert.Equal(new[] { 0, 0.5, 1, 1.5, 2, 2.5 }, points.Select(p => p.X));
+
+            // From 100 repeats on: four copies, two flat join points, the last three copies.
+            Manager().GeneratePoints4Imported(100, source, ref points);
+            Assert.Equal(16, points.Count);
+            Assert.Equal(new Point(4, 1), points[8]);
+            Assert.Equal(new Point(96.5, 1), points[9]);
+            Assert.Equal(99.5, points.Last().X);
+        }
+
+        [Fact]
+        public void CheckStatisticsCountsFunctions()
+        {
+            FormulaStatistic statistic = new FormulaStatistic();
+
+            Assert.True(Manager().CheckStatistics("sin(x)+max(sin(x),cos(x))", Time(0, 1, 0.25), ref statistic));
+            Assert.Equal(2UL, statistic.SinCount);
+            Assert.Equal(1UL, statistic.MaxCount);
+            Assert.Equal(1UL, statistic.CosCount);
+        }
+
+        [Fact]
+        public void TraceFormulaReadsCapturedTraces()
+        {
+            List<Point> v1 = new List<Point> { new Point(0, 1), new Point(1, 2), new Point(2, 3) };
+            List<Point> v2 = new List<Point> { new Point(0, 10), new Point(1, 20), new Point(2, 30) };
+            List<Point> empty = new List<Point>();
+            List<Point> points = new List<Point>();
+            List<string> input = new List<string> { "x=1\n", "x$=0,2,1\n", "A_V1@=0\n", "y=A_V1@+A_V2@\n" };
+
+            Assert.True(Manager().RunTraceParser1(input, "x", new List<string> { "A_V1@" }, ref v1, ref v2, ref empty, ref empty, ref points));
+            Assert.Equal(new[] { new Point(0, 11), new Point(1, 22), new Point(2, 33) }, points);
+        }
+    }
+}
