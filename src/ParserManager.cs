@@ -972,7 +972,7 @@ namespace DalnoRel.Service.Parser
         }
 
         /// <summary>
-        /// Builds a trace-formula script with variables x and av1 and samples it over wavePreview.
+        /// Builds a trace-formula script with variables x and V1 and samples it over wavePreview.
         /// The result comes from RunTraceParser.
         /// </summary>
         public bool GenerateTracePoints(string formula, TimeInformation wavePreview, ref List<Point> points)
@@ -988,7 +988,7 @@ namespace DalnoRel.Service.Parser
 
             mVariableListName.Clear();
             mVariableListName.Add(string.Format("x"));
-            mVariableListName.Add(string.Format("av1"));
+            mVariableListName.Add(string.Format("V1"));
 
             MakeTraceInputData(formula, wavePreview, ref mInput, ref mVariableListName);
             return RunTraceParser(this.mInput, ref mVariableListName, ref points);

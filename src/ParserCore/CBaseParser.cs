@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DalnoRel.Service.Parser.ParserCore
 {
@@ -222,14 +223,13 @@ namespace DalnoRel.Service.Parser.ParserCore
 
         #region findCombinations
         /// <summary>
-        /// Called after the single symbol character has already been consumed. The first table
-        /// entry matching at the current position wins, and Dictionary order is not defined, so a
-        /// short key such as "&lt;" can beat a longer one that starts with the same text. The read
+        /// Called after the single symbol character has already been consumed. The longest table
+        /// entry matching at the current position wins, so "&lt;=" beats "&lt;". The read
         /// position then moves Length-1 further, because that single character was already taken.
         /// </summary>
         protected virtual void OnSymbolFound(ref CToken Token, char ch)
         {
-            foreach (KeyValuePair<string, int> pair in m_Combinations)
+            foreach (KeyValuePair<string, int> pair in m_Combinations.OrderByDescending(entry => entry.Key.Length))
             {
                 if (IsCombination(pair.Key))
                 {

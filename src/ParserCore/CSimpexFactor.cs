@@ -56,7 +56,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 				m_Value = Token.GetDouble();
 				// A number token that fails to parse comes back from GetDouble as NaN, and that is
 				// reported as an invalid number.
-				if (Utilities.IsDoubleEqual(m_Value, double.NaN))
+				if (double.IsNaN(m_Value))
 				{
 					Parser.Error(CBaseParser.ErrorCodeEnum.InvalidNumner);
 				}

@@ -58,6 +58,33 @@ namespace DalnoRel.Service.Parser.Tests
         }
 
         [Fact]
+        public void TwoCharacterOperatorsBeatTheirOneCharacterPrefix()
+        {
+            Assert.Equal(new[] { 1.0, 1, 1, 0 }, Ys("y=x<=0.5"));
+            Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("y=x>=0.5"));
+            Assert.Equal(new[] { 0.0, 0, 1, 0 }, Ys("y=x==0.5"));
+            Assert.Equal(new[] { 1.0, 1, 0, 1 }, Ys("y=x!=0.5"));
+        }
+
+        [Fact]
+        public void MalformedNumberIsRejected()
+        {
+            List<Point> points = new List<Point>();
+
+            Assert.False(Manager().GeneratePoints("y=1.2.3*x", Time(0, 1, 0.25), ref points));
+            Assert.Equal("Invalid number", Manager().GetErrorString(0));
+        }
+
+        [Fact]
+        public void TracePreviewBindsV1ToTheTimeAxis()
+        {
+            List<Point> points = new List<Point>();
+
+            Assert.True(Manager().GenerateTracePoints("V1*2", Time(0, 1, 0.25), ref points));
+            Assert.Equal(new[] { 0, 0.5, 1, 1.5 }, points.Select(p => p.Y));
+        }
+
+        [Fact]
         public void RejectedFormulaReportsErrorAndPosition()
         {
             ParserManager manager = Manager();
