@@ -370,6 +370,12 @@ namespace DalnoRel.Service.Parser
 
         public TraceEnum.TraceFormulaEnum GetFormulaTrace(GlobalEnum.Mode mode, TraceEnum.eTraceId traceID)
         {
+            ModeTraceKey key = new ModeTraceKey(mode, traceID);
+
+            if (mNewSelection.ContainsKey(key))
+            {
+                return mNewSelection[key];
+            }
             return TraceEnum.TraceFormulaEnum.None;
         }
 
@@ -382,12 +388,31 @@ namespace DalnoRel.Service.Parser
 
         public string GetCustomFormulaTraceString(TraceEnum.eTraceId traceID)
         {
-            return null;
+            TraceEnum.FormulaTraceItems items = GetCustomFormulaTraceItems(traceID);
+
+            return items == null ? null : items.Formula;
         }
 
         public TraceEnum.eCategoryId GetCustomFormulaTraceUnit(TraceEnum.eTraceId traceID)
         {
-            return TraceEnum.eCategoryId.UnKnown;
+            TraceEnum.FormulaTraceItems items = GetCustomFormulaTraceItems(traceID);
+
+            return items == null ? TraceEnum.eCategoryId.UnKnown : items.Unit;
+        }
+
+        /// <summary>
+        /// Returns the custom formula stored for the trace in any mode, or null when there is none.
+        /// </summary>
+        private TraceEnum.FormulaTraceItems GetCustomFormulaTraceItems(TraceEnum.eTraceId traceID)
+        {
+            foreach (KeyValuePair<ModeTraceKey, TraceEnum.FormulaTraceItems> item in mNewCustomFormulaItem)
+            {
+                if (item.Key.TraceID == traceID)
+                {
+                    return item.Value;
+                }
+            }
+            return null;
         }
 
         public bool? GetCustomFormulaTraceIsAutoUnit(TraceEnum.eTraceId traceID)
@@ -399,6 +424,7 @@ namespace DalnoRel.Service.Parser
         {
             bool isSuccess = false;
 
+            mNewSelection[new ModeTraceKey(mode, traceID)] = traceFormulaEnum;
             isSuccess = true;
 
             return isSuccess;
@@ -408,6 +434,7 @@ namespace DalnoRel.Service.Parser
         {
             bool isSuccess = false;
 
+            mNewCustomFormulaItem[new ModeTraceKey(mode, traceID)] = new TraceEnum.FormulaTraceItems { Formula = customFormula, Unit = unit };
             isSuccess = true;
 
             return isSuccess;
@@ -1142,9 +1169,19 @@ namespace DalnoRel.Service.Parser
             return isSuccess;
         }
 
+        /// <summary>
+        /// ControlName names the eCategoryId of the items; a name that is no member gives VOLTAGE.
+        /// </summary>
         public void CreateFormulaMenuItem(string ControlName, ref List<TraceEnum.eChannelId> moduleList, ref List<string> formulaLists)
         {
             formulaLists.Clear();
+
+            TraceEnum.eCategoryId categoryId = TraceEnum.eCategoryId.VOLTAGE;
+            if (Enum.IsDefined(typeof(TraceEnum.eCategoryId), ControlName))
+            {
+                categoryId = (TraceEnum.eCategoryId)Enum.Parse(typeof(TraceEnum.eCategoryId), ControlName);
+            }
+            GenerateCategoryItems(ref moduleList, categoryId, ref formulaLists);
 
             return;
         }

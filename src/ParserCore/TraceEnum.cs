@@ -48,8 +48,14 @@ namespace DalnoRel.Service.Parser.ParserCore
             SumVoltageV1V2
         }
 
+        /// <summary>
+        /// A custom trace formula and the unit of its result.
+        /// </summary>
         public class FormulaTraceItems
         {
+            public string Formula { get; set; }
+
+            public eCategoryId Unit { get; set; }
         }
 
         public static TraceEnum Instance

@@ -139,6 +139,44 @@ namespace DalnoRel.Service.Parser.Tests
         }
 
         [Fact]
+        public void FormulaMenuItemsSumTheChannels()
+        {
+            List<TraceEnum.eChannelId> channels = new List<TraceEnum.eChannelId>
+            {
+                TraceEnum.eChannelId.Channel1, TraceEnum.eChannelId.Channel2, TraceEnum.eChannelId.Channel3, TraceEnum.eChannelId.Channel4
+            };
+            List<string> items = new List<string>();
+
+            Manager().CreateFormulaMenuItem("VOLTAGE", ref channels, ref items);
+            Assert.Equal(new[] { "=V1+V2+V3+V4", "=V1+V2", "=V1+V3", "=V1+V4", "=V2+V3", "=V2+V4", "=V3+V4" }, items);
+            Assert.Equal(new[] { 0.0, 0, 0, 0 }, Ys(items[1]));
+
+            Manager().CreateFormulaMenuItem("Charge", ref channels, ref items);
+            Assert.Equal(new[] { "=Q1 (Charge 1)", "=Q2", "=Q3", "=Q4" }, items);
+
+            Manager().CreateFormulaMenuItem("NoCategory", ref channels, ref items);
+            Assert.Equal(7, items.Count);
+        }
+
+        [Fact]
+        public void FormulaChoicesAreKeptPerTrace()
+        {
+            ParserManager manager = new ParserManager();
+
+            Assert.Equal(TraceEnum.TraceFormulaEnum.None, manager.GetFormulaTrace(GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V2));
+            Assert.True(manager.SetFormulaTrace(GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V2, TraceEnum.TraceFormulaEnum.SumVoltageV1V2));
+            Assert.Equal(TraceEnum.TraceFormulaEnum.SumVoltageV1V2, manager.GetFormulaTrace(GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V2));
+            Assert.Equal(TraceEnum.TraceFormulaEnum.None, manager.GetFormulaTrace(GlobalEnum.Mode.DataLogger, TraceEnum.eTraceId.V2));
+
+            Assert.Null(manager.GetCustomFormulaTraceString(TraceEnum.eTraceId.V3));
+            Assert.Equal(TraceEnum.eCategoryId.UnKnown, manager.GetCustomFormulaTraceUnit(TraceEnum.eTraceId.V3));
+            Assert.True(manager.SetCustomFormulaTrace(GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V3, "V1*2", TraceEnum.eCategoryId.POWER));
+            Assert.Equal("V1*2", manager.GetCustomFormulaTraceString(TraceEnum.eTraceId.V3));
+            Assert.Equal(TraceEnum.eCategoryId.POWER, manager.GetCustomFormulaTraceUnit(TraceEnum.eTraceId.V3));
+            Assert.Null(manager.GetCustomFormulaTraceString(TraceEnum.eTraceId.V4));
+        }
+
+        [Fact]
         public void TraceFormulaReadsCapturedTraces()
         {
             List<Point> v1 = new List<Point> { new Point(0, 1), new Point(1, 2), new Point(2, 3) };
