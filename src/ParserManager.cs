@@ -301,10 +301,8 @@ namespace DalnoRel.Service.Parser
 
         /// <summary>
         /// Converts the parser's position of the first error into a position in the text the user
-        /// typed. If the formula already has "=" after its first character, the result is one past
-        /// the parser's position. Otherwise it is two before it, which accounts for the "y=" added
-        /// in front by MakeInputData. The offsets assume a one-character variable name and the
-        /// "x=1" line that comes before.
+        /// typed, by subtracting what MakeInputData put in front of it: nothing if the formula
+        /// already has "=" after its first character, "y" if it starts with "=", "y=" otherwise.
         /// </summary>
         public int GetErrorPosition(string formula)
         {
@@ -317,7 +315,11 @@ namespace DalnoRel.Service.Parser
 
             if (formula.IndexOf("=") > 0)
             {
-                position = item.GetErrorPosition() + 1;
+                position = item.GetErrorPosition();
+            }
+            else if (formula.IndexOf("=") == 0)
+            {
+                position = item.GetErrorPosition() - 1;
             }
             else
             {

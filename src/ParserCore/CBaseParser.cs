@@ -491,12 +491,12 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Only an upper-case 'E' and a '-' are accepted inside a number. As a result "1-2" is read
-        /// as one number token, not as a subtraction.
+        /// Only an upper-case 'E', and a '-' right after it, are accepted inside a number, so "1E-1"
+        /// is one number token and "1-2" is a subtraction.
         /// </summary>
         protected virtual bool IsScientific(char ch)
         {
-            return (ch == 'E' || ch == '-');
+            return (ch == 'E' || (ch == '-' && m_sCurrLine[m_nReadPos - 1] == 'E'));
         }
 
         protected virtual bool IsHexDigit(char ch)

@@ -308,7 +308,7 @@ namespace DalnoRel.Service.Parser.ParserCore
                         {
                             double fArg2 = pArg2.Calculate(Executor);
                             double fArg22 = 1 / fArg2;
-                            if (Modulo(fArg1, fArg22) <= fArg22 / 2)
+                            if (Modulo(fArg1, fArg22) < fArg22 / 2)
                             {
                                 dRes = 1;
                             }
@@ -1011,6 +1011,11 @@ namespace DalnoRel.Service.Parser.ParserCore
                     if (pNext1 != null)
                     {
                         pNext1.Statistic(Executor, ref formulaStatistic);
+                        CExpressionNode pNext2 = pNext1.Left;
+                        if (pNext2 != null)
+                        {
+                            pNext2.Statistic(Executor, ref formulaStatistic);
+                        }
                     }
                      break;
                 }

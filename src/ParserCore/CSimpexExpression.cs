@@ -98,6 +98,9 @@ namespace DalnoRel.Service.Parser.ParserCore
                 case (int)CToken.ETokenType.cSemi2:
                     break;
 
+                case (int)CToken.ETokenType.cIf:
+                    break;
+
                 // The literal 26 is a token type that ends the expression the same way EOF does.
                 case 26:
                     break;

@@ -55,11 +55,15 @@ namespace DalnoRel.Service.Parser.Tests
         {
             Assert.Equal(new[] { 0.5, 0.5, 0.5, 0.75 }, Ys("max(x,0.5)"));
             Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("x>0.3?1:0"));
+            Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("(x>0.3)?1:0"));
+            Assert.Equal(new[] { 1.0, -1, 1, -1 }, Ys("square(x,2)"));
         }
 
         [Fact]
-        public void TwoCharacterOperatorsBeatTheirOneCharacterPrefix()
+        public void OperatorsAreReadWholeAndApartFromNumbers()
         {
+            Assert.Equal(new[] { 3, 2.75, 2.5, 2.25 }, Ys("3-x"));
+            Assert.Equal(new[] { 0.5, 0.75, 1, 1.25 }, Ys("x+5E-1"));
             Assert.Equal(new[] { 1.0, 1, 1, 0 }, Ys("y=x<=0.5"));
             Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("y=x>=0.5"));
             Assert.Equal(new[] { 0.0, 0, 1, 0 }, Ys("y=x==0.5"));
@@ -93,6 +97,11 @@ namespace DalnoRel.Service.Parser.Tests
             Assert.False(manager.GeneratePoints("x+*2", Time(0, 1, 0.25), ref points));
             Assert.Equal("Missing operator", manager.GetErrorString(0));
             Assert.Equal(4, manager.GetErrorPosition("x+*2"));
+
+            Assert.False(manager.GeneratePoints("y=x+*2", Time(0, 1, 0.25), ref points));
+            Assert.Equal(6, manager.GetErrorPosition("y=x+*2"));
+            Assert.False(manager.GeneratePoints("=x+*2", Time(0, 1, 0.25), ref points));
+            Assert.Equal(5, manager.GetErrorPosition("=x+*2"));
         }
 
         [Fact]
@@ -132,8 +141,9 @@ namespace DalnoRel.Service.Parser.Tests
         {
             FormulaStatistic statistic = new FormulaStatistic();
 
-            Assert.True(Manager().CheckStatistics("sin(x)+max(sin(x),cos(x))", Time(0, 1, 0.25), ref statistic));
-            Assert.Equal(2UL, statistic.SinCount);
+            Assert.True(Manager().CheckStatistics("sin(x)+max(sin(x),cos(x))+power(x,sin(x))", Time(0, 1, 0.25), ref statistic));
+            Assert.Equal(3UL, statistic.SinCount);
+            Assert.Equal(1UL, statistic.PowerCount);
             Assert.Equal(1UL, statistic.MaxCount);
             Assert.Equal(1UL, statistic.CosCount);
         }
