@@ -527,7 +527,7 @@ namespace DalnoRel.Service.Parser
         /// Copies sourcePoints into points and then repeats it repeatCount times. Each copy is
         /// moved by one component's duration, which is the span of the source plus one sample gap.
         /// With a single source point or a repeat count of 1, points stays an unrepeated copy. The
-        /// method always returns false, even when points were written.
+        /// method returns true when points were written, and false for an empty source.
         /// </summary>
         public bool GeneratePoints4Imported(int repeatCount, List<Point> sourcePoints, ref List<Point> points)
         {
@@ -546,18 +546,19 @@ namespace DalnoRel.Service.Parser
             {
                 points.Add(sourcePoints[i]);
             }
+            isSuccess = true;
 
             if (repeatCount > 1 && sourcePoints.Count >= 2)
             {
                 xGap = sourcePoints[1].X - sourcePoints[0].X;
                 oneComponentDuation = (sourcePoints[sourcePoints.Count - 1].X - sourcePoints[0].X) + xGap;
-                // With 100 or more repeats, only the first 4 copies and copies 97 to 99 are
+                // With 100 or more repeats, only the first 3 copies and copies 97 to 99 are
                 // generated, joined by two flat points at the level of the first sample. The
                 // preview then shows a gap for the omitted middle repeats. For example, with
-                // duration 1 and gap 0.1, the join runs from x 4.0 to 96.9.
+                // duration 1 and gap 0.1, the join runs from x 3.0 to 96.9.
                 if (repeatCount >= StartShowRepeatCount)
                 {
-                    for (int i = 1; i <= ParserManager.ShowRepeatCountWidth; i++)
+                    for (int i = 1; i < ParserManager.ShowRepeatCountWidth; i++)
                     {
                         mergeEndOffset = oneComponentDuation * i;
                         for (int j = 0; j < sourcePoints.Count; j++)

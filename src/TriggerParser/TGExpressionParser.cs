@@ -161,12 +161,14 @@ namespace DalnoRel.Service.Parser.TriggerParser
         }
 
         /// <summary>
-        /// Only the line counter is reset. The read position and the current line stay as they are
-        /// until the next ReadNextLine.
+        /// Resets the line counter and drops the current line and the read position, so the next
+        /// token comes from the first input line.
         /// </summary>
         public void ResetLineNumber()
         {
             m_nLineNumber = 0;
+            m_sCurrLine = "";
+            m_nReadPos = 0;
         }
 
         public long LineNumber

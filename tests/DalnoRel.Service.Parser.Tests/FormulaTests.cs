@@ -125,15 +125,16 @@ namespace DalnoRel.Service.Parser.Tests
             List<Point> source = new List<Point> { new Point(0, 1), new Point(0.5, 2) };
             List<Point> points = new List<Point>();
 
-            Manager().GeneratePoints4Imported(3, source, ref points);
+            Assert.True(Manager().GeneratePoints4Imported(3, source, ref points));
             Assert.Equal(new[] { 0, 0.5, 1, 1.5, 2, 2.5 }, points.Select(p => p.X));
 
-            // From 100 repeats on: four copies, two flat join points, the last three copies.
-            Manager().GeneratePoints4Imported(100, source, ref points);
-            Assert.Equal(16, points.Count);
-            Assert.Equal(new Point(4, 1), points[8]);
-            Assert.Equal(new Point(96.5, 1), points[9]);
-            Assert.Equal(99.5, points.Last().X);
+            // From 100 repeats on: three copies, two flat join points, the last three copies.
+            Assert.True(Manager().GeneratePoints4Imported(100, source, ref points));
+            Assert.Equal(new[] { 0, 0.5, 1, 1.5, 2, 2.5, 3, 96.5, 97, 97.5, 98, 98.5, 99, 99.5 }, points.Select(p => p.X));
+            Assert.Equal(new Point(3, 1), points[6]);
+            Assert.Equal(new Point(96.5, 1), points[7]);
+
+            Assert.False(Manager().GeneratePoints4Imported(3, new List<Point>(), ref points));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using DalnoRel.Service.Parser.TriggerParser;
 using Xunit;
 
@@ -49,6 +50,19 @@ namespace DalnoRel.Service.Parser.Tests
             Assert.Equal(TGToken.ETokenClass.DelayChild, delay.TokenClass);
             Assert.Equal(2.5, delay.OperatorNode.DelayTime);
             Assert.Equal("DigPin1", delay.OperatorNode.Childs[0].Value);
+        }
+
+        [Fact]
+        public void RejectedExpressionDoesNotLeakIntoTheNextParse()
+        {
+            TGParserManager manager = new TGParserManager();
+
+            manager.ParsingInputs(ExpressionEnum.Expression1, "Foo AND Thr1");
+            manager.ParsingInputs(ExpressionEnum.Expression1, "Thr2 OR Thr3");
+            TGExpressionNode root = manager.GetRootNode(ExpressionEnum.Expression1);
+
+            Assert.Equal(TGToken.DetailTokenType.OperatorOr, root.NodeType);
+            Assert.Equal(new[] { "Thr2", "Thr3" }, root.Childs.Select(c => c.Value));
         }
     }
 }
