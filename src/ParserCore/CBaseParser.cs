@@ -133,14 +133,13 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Reads from Keywords.Array starting at index 0, not at the segment Offset, so only
-        /// segments that start at 0 load the entries intended. Empty keys are skipped.
+        /// Reads the entries of the segment, from its Offset on. Empty keys are skipped.
         /// </summary>
         public void AddKeywords(ArraySegment<KeyValuePair<string, int>> Keywords)
         {
             for (int i = 0; i < Keywords.Count; i++)
             {
-                KeyValuePair<string, int> pair = Keywords.Array[i];
+                KeyValuePair<string, int> pair = Keywords.Array[Keywords.Offset + i];
                 if (pair.Key.Length > 0)
                 {
                     m_Keywords.Add(pair.Key, pair.Value);
@@ -149,14 +148,13 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Same indexing rule as AddKeywords: entries are read from Array[0..Count-1] and the
-        /// segment Offset is ignored.
+        /// Same indexing rule as AddKeywords: entries are read from Array[Offset..Offset+Count-1].
         /// </summary>
         public void AddCombinations(ArraySegment<KeyValuePair<string, int>> Combinations)
         {
             for (int i = 0; i < Combinations.Count; i++)
             {
-                KeyValuePair<string, int> pair = Combinations.Array[i];
+                KeyValuePair<string, int> pair = Combinations.Array[Combinations.Offset + i];
                 if (pair.Key.Length > 0)
                 {
                     m_Combinations.Add(pair.Key, pair.Value);
@@ -223,9 +221,9 @@ namespace DalnoRel.Service.Parser.ParserCore
 
         #region findCombinations
         /// <summary>
-        /// Called after the single symbol character has already been consumed. The longest table
-        /// entry matching at the current position wins, so "&lt;=" beats "&lt;". The read
-        /// position then moves Length-1 further, because that single character was already taken.
+        /// Called while the read position is still on the symbol character. The longest table
+        /// entry matching at that position wins, so "&lt;=" beats "&lt;". The read position then
+        /// moves Length-1 further, and the caller steps over the last character.
         /// </summary>
         protected virtual void OnSymbolFound(ref CToken Token, char ch)
         {
@@ -284,9 +282,9 @@ namespace DalnoRel.Service.Parser.ParserCore
             else
             {
                 // Else if EOL, then read next line
-                if (ReadNextLine())
+                // An empty fresh line gives NULL_CHAR, as the end of a line does.
+                if (ReadNextLine() && m_nReadPos < m_sCurrLine.Length)
                 {
-                    // Index 0 of the fresh line; an empty line would throw here.
                     ret = m_sCurrLine[m_nReadPos];
                     m_nReadPos++;
                 }
@@ -364,11 +362,10 @@ namespace DalnoRel.Service.Parser.ParserCore
                     returnValue = true;
             }
 
-            if (nFirstReadPosition != m_nReadPos)
+            // Also when the line starts with the end marker, so that the marker is stepped over.
+            if (nFirstReadPosition != m_nReadPos || returnValue)
             {
-                // Assigns rather than appends, so the text gathered from earlier lines in Ident is
-                // replaced.
-                Ident = Copy(nFirstReadPosition, m_nReadPos);
+                Ident += Copy(nFirstReadPosition, m_nReadPos);
                 // Called with true so that an override can step over the end marker.
                 IsCommentEndFound(true);
             }
@@ -896,13 +893,10 @@ namespace DalnoRel.Service.Parser.ParserCore
                                         Token.TokenClass = CToken.ETokenClass.Symbol;
                                         Ident = c.ToString();
 
-                                        // In this branch the position moves before OnSymbolFound,
-                                        // which matches its Length-1 adjustment.
-                                        m_nReadPos++;
-
                                         Token.Value = Ident;
 
                                         OnSymbolFound(ref Token, c);
+                                        m_nReadPos++;
                                     }
                                 }
                             }
@@ -963,9 +957,8 @@ namespace DalnoRel.Service.Parser.ParserCore
                                                 Token.Value = Ident;
 
                                                 OnSymbolFound(ref Token, c);
-                                                // Here the position moves after OnSymbolFound, so a
-                                                // matched combination ends one character short of
-                                                // its full length in this mode.
+                                                // Steps over the last character of the symbol or
+                                                // of the matched combination.
                                                 m_nReadPos++;
                                             }
                                         }
@@ -988,8 +981,8 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Leaves the read position on the last character, not past it, so the next call still
-        /// reads that character.
+        /// Moves the read position past the last character, so the next call starts on the next
+        /// line.
         /// </summary>
         public void InforceGotoEndOfLine(ref CToken Token)
         {
@@ -997,7 +990,7 @@ namespace DalnoRel.Service.Parser.ParserCore
             {
                 if (m_sCurrLine.Length > 0)
                 {
-                    m_nReadPos = m_sCurrLine.Length - 1;
+                    m_nReadPos = m_sCurrLine.Length;
                     Token.TokenClass = CToken.ETokenClass.EOL;
                     Token.Value = "";
                 }

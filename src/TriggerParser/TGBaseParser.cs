@@ -257,8 +257,7 @@ namespace DalnoRel.Service.Parser.TriggerParser
 
         /// <summary>
         /// When the line is exhausted it pulls the next line. This assumes ReadNextLine resets
-        /// m_nReadPos to 0 and yields a non-empty line; an empty line would throw on the index.
-        /// bCharNotEscaped is always true here.
+        /// m_nReadPos to 0; an empty line gives NULL_CHAR. bCharNotEscaped is always true here.
         /// </summary>
         public virtual char GetNextChar(out bool bCharNotEscaped)
         {
@@ -270,7 +269,7 @@ namespace DalnoRel.Service.Parser.TriggerParser
                 ch = m_sCurrLine[m_nReadPos];
                 m_nReadPos++;
             }
-            else if (ReadNextLine())
+            else if (ReadNextLine() && m_nReadPos < m_sCurrLine.Length)
             {
                 ch = m_sCurrLine[m_nReadPos];
                 m_nReadPos++;
@@ -349,9 +348,10 @@ namespace DalnoRel.Service.Parser.TriggerParser
                 }
             }
 
-            if (nStartPos != m_nReadPos)
+            // Also when the line starts with the end marker, so that the marker is stepped over.
+            if (nStartPos != m_nReadPos || result)
             {
-                Ident = Copy(nStartPos, m_nReadPos);
+                Ident += Copy(nStartPos, m_nReadPos);
                 IsCommentEndFound(true);// Check for EndOfCommnet
             }
             return result;
@@ -882,14 +882,14 @@ namespace DalnoRel.Service.Parser.TriggerParser
         }
 
         /// <summary>
-        /// Leaves m_nReadPos on the last char, not past it, so one more char remains to be read. An
+        /// Moves m_nReadPos past the last char, so the next token comes from the next line. An
         /// empty or null line leaves the token unchanged.
         /// </summary>
         public void InforceGotoEndOfLine(ref TGToken Token)
         {
             if ((m_sCurrLine != null) && (m_sCurrLine.Length > 0))
             {
-                m_nReadPos = m_sCurrLine.Length - 1;
+                m_nReadPos = m_sCurrLine.Length;
                 Token.TokenClass = TGToken.ETokenClass.EOL;
                 Token.Value = "";
             }

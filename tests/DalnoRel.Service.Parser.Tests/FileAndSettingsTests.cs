@@ -37,6 +37,37 @@ namespace DalnoRel.Service.Parser.Tests
         }
 
         [Fact]
+        public void FileParserReadsCombinationsAndLineEnds()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "1<=2 a\nb\n\nc\n");
+            List<string> tokens = new List<string>();
+
+            using (CFileParser parser = new CFileParser(path))
+            {
+                parser.Open();
+                parser.AddCombinations(new System.ArraySegment<KeyValuePair<string, int>>(new[] { new KeyValuePair<string, int>("<", 1), new KeyValuePair<string, int>("<=", 2) }));
+                parser.SetState(CBaseParser.ESTATE.NumbersPriority, true);
+                CToken token = new CToken();
+                for (int i = 0; i < 3; i++)
+                {
+                    parser.GetNextToken(ref token);
+                    tokens.Add(token.TokenClass + ":" + token.TokenType);
+                }
+                parser.InforceGotoEndOfLine(ref token);
+                parser.GetNextToken(ref token);
+                tokens.Add(token.Value);
+
+                bool notEscaped;
+                Assert.Equal(CBaseParser.NULL_CHAR, parser.GetNextChar(out notEscaped));
+                Assert.Equal('c', parser.GetNextChar(out notEscaped));
+            }
+            File.Delete(path);
+
+            Assert.Equal(new[] { "Number:12", "Combination:2", "Number:12", "b" }, tokens);
+        }
+
+        [Fact]
         public void UserOptionSurvivesXmlRoundTrip()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(cUserOption));
