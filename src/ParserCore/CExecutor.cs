@@ -290,8 +290,8 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Ranges and arrays are kept; only the sequence, expressions, variables and
-        /// last-expression reference are reset.
+        /// Resets the sequence, expressions, variables, ranges, arrays and last-expression
+        /// reference, so that the same script can be parsed again.
         /// </summary>
         public void Clear()
         {
@@ -302,6 +302,10 @@ namespace DalnoRel.Service.Parser.ParserCore
             m_Expession.Clear();
 
             m_Variables.Clear();
+
+            m_Range.Clear();
+
+            m_Array.Clear();
         }
 
         /// <summary>

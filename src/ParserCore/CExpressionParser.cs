@@ -10,6 +10,7 @@ namespace DalnoRel.Service.Parser.ParserCore
     {
         private List<string> m_Input;
         private List<string> m_Output;
+        private CToken.ETokenClass m_LastTokenClass = CToken.ETokenClass.EOL;
         /// <summary>
         /// Maps operator text to token kinds; both one- and two-character forms are listed, so
         /// "&lt;=" can be told apart from "&lt;".
@@ -129,8 +130,9 @@ namespace DalnoRel.Service.Parser.ParserCore
         }
 
         /// <summary>
-        /// Comment tokens are skipped together with the line ends that follow them, so a
-        /// comment-only line yields no tokens.
+        /// Comment tokens are skipped. A comment-only line also takes the line ends that follow
+        /// it, so it yields no tokens; after a comment behind a statement the line end stays, so
+        /// that it still ends the statement.
         /// </summary>
         public override bool GetNextToken(ref CToken Token)
         {
@@ -139,11 +141,12 @@ namespace DalnoRel.Service.Parser.ParserCore
             while ((bOK == true) && (Token.TokenClass == CToken.ETokenClass.Comment))
             {
                 bOK = base.GetNextToken(ref Token);
-                while ((bOK == true) && (Token.TokenClass == CToken.ETokenClass.EOL))
+                while ((bOK == true) && (Token.TokenClass == CToken.ETokenClass.EOL) && (m_LastTokenClass == CToken.ETokenClass.EOL))
                 {
                     bOK = base.GetNextToken(ref Token);
                 }
             }
+            m_LastTokenClass = Token.TokenClass;
             return (bOK);
         }
 

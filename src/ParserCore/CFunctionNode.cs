@@ -201,7 +201,9 @@ namespace DalnoRel.Service.Parser.ParserCore
                                         if (pArg6 != null)
                                         {
                                             double fArg6 = pArg6.Calculate(Executor);
-                                            dRes = fArg3 * Math.Sin(Math.PI * ((fArg1 % fArg6) - fArg2) * fArg5) / (Math.PI * ((fArg1 % fArg6) - fArg2) * fArg5) + fArg4;
+                                            double fSincArg = Math.PI * ((fArg1 % fArg6) - fArg2) * fArg5;
+                                            // At the centre sin(a)/a tends to 1, so the peak is amplitude plus offset.
+                                            dRes = (fSincArg == 0) ? fArg3 + fArg4 : fArg3 * Math.Sin(fSincArg) / fSincArg + fArg4;
                                         }
                                     }
                                 }
@@ -615,11 +617,11 @@ namespace DalnoRel.Service.Parser.ParserCore
                                                     {
                                                         dRes = fFuncArg3;
                                                     }
-                                                    else if ((fModulo >= fFuncArgFirstY) && (fModulo <= fFuncArgFirstY + fFuncArg6) || (fFuncArg5 <= 0))
+                                                    else if ((fModulo >= fFuncArgFirstY) && (fModulo <= fFuncArgFirstY + fFuncArg6))
                                                     {
                                                         dRes = fFuncArg2 + fFuncArg3;
                                                     }
-                                                    else if ((fModulo >= fFuncArgFirstSecY) && (fModulo <= fFuncArgFirstSecY + fFuncArg8) || (fFuncArg7 <= 0))
+                                                    else if ((fModulo >= fFuncArgFirstSecY) && (fModulo <= fFuncArgFirstSecY + fFuncArg8))
                                                     {
                                                         dRes = fFuncArg3;
                                                     }

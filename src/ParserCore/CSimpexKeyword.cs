@@ -65,6 +65,10 @@ namespace DalnoRel.Service.Parser.ParserCore
 							Parser.GetNextToken(ref Token);
 						}
 					}
+					else
+					{
+						Parser.Error(CBaseParser.ErrorCodeEnum.MissingOpenParenthesis);
+					}
 				}
 				else if (nParametrsCount < 0)
 				{

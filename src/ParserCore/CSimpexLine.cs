@@ -117,6 +117,11 @@ namespace DalnoRel.Service.Parser.ParserCore
 						Parser.GetNextToken(ref Token);
 					}
 				}
+				else
+				{
+					Parser.Error(CBaseParser.ErrorCodeEnum.AlreadyDefinedVariable, Token.Value);
+					Parser.GetNextToken(ref Token);
+				}
 			}
 			else if (Token.TokenClass == CToken.ETokenClass.Array)
 			{
@@ -131,6 +136,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 						// An array line gives an integer index after '='. The array's values come
 						// from the executor's data points, not from the script.
 						m_Array.IndexValue = Token.GetInt();
+						Parser.GetNextToken(ref Token);
 						CExpressionContainer ValueContainer = new CExpressionContainer(m_Array.Name);
 						Executor.AddExpresion(ValueContainer);
 						CSimpexFactor Factor = new CSimpexFactor();
@@ -148,6 +154,11 @@ namespace DalnoRel.Service.Parser.ParserCore
 						Parser.Error("Expected ','");
 						Parser.GetNextToken(ref Token);
 					}
+				}
+				else
+				{
+					Parser.Error(CBaseParser.ErrorCodeEnum.AlreadyDefinedVariable, Token.Value);
+					Parser.GetNextToken(ref Token);
 				}
 			}
 			else if (Token.TokenClass == CToken.ETokenClass.Keyword)

@@ -30,9 +30,8 @@ namespace DalnoRel.Service.Parser.ParserCore
 
         public override string ToString(CExecutor Executor)
         {
-            // Formats with the current culture, so the decimal mark may be a comma and the text
-            // may not parse back.
-            return (m_dValue.ToString());
+            // Invariant culture, as the tokenizer reads numbers, so the text parses back.
+            return (m_dValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using DalnoRel.Service.Parser;
 using DalnoRel.Service.Parser.ParserBasic;
@@ -57,6 +59,10 @@ namespace DalnoRel.Service.Parser.Tests
             Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("x>0.3?1:0"));
             Assert.Equal(new[] { 0.0, 0, 1, 1 }, Ys("(x>0.3)?1:0"));
             Assert.Equal(new[] { 1.0, -1, 1, -1 }, Ys("square(x,2)"));
+            Assert.Equal(new[] { 3.0 }, Ys("sinc(x,0,2,1,1,10)", 0, 0.5, 0.5));
+            // trapezoid(x, height, base, delay, rise, top, fall, tail), with no rise and with no fall.
+            Assert.Equal(new[] { 0.0, 0, 1, 0.5, 0, 0, 0, 0 }, Ys("trapezoid(x,1,0,0.25,0,0.25,0.5,1)", 0, 2));
+            Assert.Equal(new[] { 0.0, 0, 0.5, 1 }, Ys("trapezoid(x,1,0,0.25,0.5,0.25,0,0.25)"));
         }
 
         [Fact]
@@ -102,6 +108,9 @@ namespace DalnoRel.Service.Parser.Tests
             Assert.Equal(6, manager.GetErrorPosition("y=x+*2"));
             Assert.False(manager.GeneratePoints("=x+*2", Time(0, 1, 0.25), ref points));
             Assert.Equal(5, manager.GetErrorPosition("=x+*2"));
+
+            Assert.False(manager.GeneratePoints("sin+1", Time(0, 1, 0.25), ref points));
+            Assert.Equal("Missing open parenthesis", manager.GetErrorString(0));
         }
 
         [Fact]
@@ -185,6 +194,63 @@ namespace DalnoRel.Service.Parser.Tests
             Assert.Equal("V1*2", manager.GetCustomFormulaTraceString(TraceEnum.eTraceId.V3));
             Assert.Equal(TraceEnum.eCategoryId.POWER, manager.GetCustomFormulaTraceUnit(TraceEnum.eTraceId.V3));
             Assert.Null(manager.GetCustomFormulaTraceString(TraceEnum.eTraceId.V4));
+        }
+
+        [Fact]
+        public void ScriptLinesEndAtTheirLineEnd()
+        {
+            ParserManager manager = Manager();
+            List<Point> v1 = new List<Point> { new Point(0, 1), new Point(1, 2), new Point(2, 3) };
+            List<Point> points = new List<Point>();
+
+            Assert.True(manager.RunParser(ParserManager.CallFromEnum.Screen, 0, 0, 0, new List<string> { "x=1 // one\n", "x$=0,1,0.25\n", "y=2*x\n" }, "x", ref points));
+            Assert.Equal(new[] { 0, 0.5, 1, 1.5 }, points.Select(p => p.Y));
+
+            List<string> input = new List<string> { "x=1\n", "A_V1@=0\n", "x$=0,2,1\n", "y=A_V1@\n" };
+            Assert.True(manager.RunTraceParser1(input, "x", new List<string> { "A_V1@" }, ref v1, ref v1, ref v1, ref v1, ref points));
+            Assert.Equal(new[] { 1.0, 2, 3 }, points.Select(p => p.Y));
+
+            // A name defined twice is reported and parsing goes on.
+            Assert.False(manager.RunParser(ParserManager.CallFromEnum.Screen, 0, 0, 0, new List<string> { "x=1\n", "x$=0,1,0.25\n", "x$=0,1,0.25\n", "y=x\n" }, "x", ref points));
+            Assert.Equal(CBaseParser.ErrorCodeEnum.AlreadyDefinedVariable, manager.GrammerErrors[0].ErrorEnum);
+            input = new List<string> { "x=1\n", "x$=0,2,1\n", "A_V1@=0\n", "A_V1@=0\n", "y=A_V1@\n" };
+            Assert.True(manager.RunTraceParser1(input, "x", new List<string> { "A_V1@" }, ref v1, ref v1, ref v1, ref v1, ref points));
+            Assert.Equal(new[] { 1.0, 2, 3 }, points.Select(p => p.Y));
+        }
+
+        [Fact]
+        public void ClearedExecutorParsesTheSameScriptAgain()
+        {
+            List<Point> v1 = new List<Point> { new Point(0, 1), new Point(1, 2) };
+            List<Point> points = new List<Point>();
+            CExecutor executor = new CSimpexExecutor();
+            executor.SetVariableName("x");
+            executor.SetDataPoints(v1, v1, v1, v1);
+
+            for (int run = 0; run < 2; run++)
+            {
+                executor.Clear();
+                CToken token = new CSimpexToken();
+                new CSimpexList().WaveformParse(executor, new CExpressionParser(new List<string> { "x=1\n", "A_V1@=0\n" }, null), ref token);
+            }
+            executor.ArrayIndex = 1;
+            executor.ExecuteTrace(ref points);
+            Assert.Equal(new[] { new Point(1, 2) }, points);
+        }
+
+        [Fact]
+        public void ConstantPrintsAsTheTokenizerReadsIt()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("0.5", new CValueNode(0.5).ToString(null));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
