@@ -555,7 +555,7 @@ namespace DalnoRel.Service.Parser
                 // With 100 or more repeats, only the first 3 copies and copies 97 to 99 are
                 // generated, joined by two flat points at the level of the first sample. The
                 // preview then shows a gap for the omitted middle repeats. For example, with
-                // duration 1 and gap 0.1, the join runs from x 3.0 to 96.9.
+                // first X 0, duration 1 and gap 0.1, the join runs from x 3.0 to 96.9.
                 if (repeatCount >= StartShowRepeatCount)
                 {
                     for (int i = 1; i < ParserManager.ShowRepeatCountWidth; i++)
@@ -568,7 +568,7 @@ namespace DalnoRel.Service.Parser
                     }
                     int ShowRepeatCountWidthStart = (int)ParserManager.StartShowRepeatCount - ParserManager.ShowRepeatCountWidth;
                     points.Add(new Point(points[points.Count - 1].X + xGap, sourcePoints[0].Y));
-                    points.Add(new Point((oneComponentDuation * ShowRepeatCountWidthStart) - xGap, sourcePoints[0].Y));
+                    points.Add(new Point(sourcePoints[0].X + (oneComponentDuation * ShowRepeatCountWidthStart) - xGap, sourcePoints[0].Y));
 
                     for (int i = ShowRepeatCountWidthStart; i < ParserManager.StartShowRepeatCount; i++)
                     {
