@@ -242,7 +242,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         #region GetNextChar
         public char GetCurrentChar()
         {
-            char ret = (char)0;
+            char ret = NULL_CHAR;
             if (m_nReadPos < m_sCurrLine.Length)
             {
                 ret = m_sCurrLine[m_nReadPos];
@@ -256,7 +256,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         /// </summary>
         public char LookAtNextChar()
         {
-            char ret = (char)0;
+            char ret = NULL_CHAR;
             if (m_nReadPos < m_sCurrLine.Length - 1)
             {
                 ret = m_sCurrLine[m_nReadPos + 1];
@@ -270,7 +270,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         /// </summary>
         public virtual char GetNextChar(out bool bCharNotEscaped)
         {
-            char ret = (char)0;
+            char ret = NULL_CHAR;
             bCharNotEscaped = true;
 
             if (m_nReadPos < m_sCurrLine.Length)

@@ -101,8 +101,8 @@ namespace DalnoRel.Service.Parser.ParserCore
                 case (int)CToken.ETokenType.cIf:
                     break;
 
-                // The literal 26 is a token type that ends the expression the same way EOF does.
-                case 26:
+                // A close bracket ends the expression the same way EOF does.
+                case (int)CSimpexToken.ETokenType.CloseBracket:
                     break;
 
                 default:

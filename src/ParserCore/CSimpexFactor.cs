@@ -44,9 +44,9 @@ namespace DalnoRel.Service.Parser.ParserCore
 			ref CToken Token
 			)
 		{
-			const int ttLeftBracket = 25;
-			const int ttRightBracket = 26;
-			const int ttExclamation = 27;
+			const int ttLeftBracket = (int)CSimpexToken.ETokenType.OpenBracket;
+			const int ttRightBracket = (int)CSimpexToken.ETokenType.CloseBracket;
+			const int ttExclamation = (int)CSimpexToken.ETokenType.NotOperator;
 
 			int nBackPosition = 0;
 

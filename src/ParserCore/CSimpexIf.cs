@@ -21,8 +21,8 @@ namespace DalnoRel.Service.Parser.ParserCore
 			ref CToken Token
 			)
 		{
-			const int ttQuestion = 16;
-			const int ttColon = 17;
+			const int ttQuestion = (int)CSimpexToken.ETokenType.QuestionMark;
+			const int ttColon = (int)CSimpexToken.ETokenType.Colon;
 
 			if (Token.TokenType == ttQuestion)
 			{

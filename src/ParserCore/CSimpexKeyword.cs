@@ -18,9 +18,9 @@ namespace DalnoRel.Service.Parser.ParserCore
 			ref CToken Token
 			)
 		{
-			const int ttComma = 18;
-			const int ttLeftBracket = 25;
-			const int ttRightBracket = 26;
+			const int ttComma = (int)CSimpexToken.ETokenType.Comma;
+			const int ttLeftBracket = (int)CSimpexToken.ETokenType.OpenBracket;
+			const int ttRightBracket = (int)CSimpexToken.ETokenType.CloseBracket;
 
 			if (Token.TokenClass == CToken.ETokenClass.Keyword)
 			{

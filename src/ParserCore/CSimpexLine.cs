@@ -26,8 +26,8 @@ namespace DalnoRel.Service.Parser.ParserCore
 			ref CToken Token
 			)
 		{
-			const int ttEquals = 15;
-			const int ttComma = 18;
+			const int ttEquals = (int)CSimpexToken.ETokenType.Equals;
+			const int ttComma = (int)CSimpexToken.ETokenType.Comma;
 
 			if (Token.TokenClass == CToken.ETokenClass.Ident)
 			{

@@ -15,8 +15,8 @@ namespace DalnoRel.Service.Parser.ParserCore
 
 	  public override void Parse(CExecutor Executor, CExpressionParser Parser, ref CToken Token)
 	  {
-			const int ttAsterisk = 21;
-			const int ttSlash = 22;
+			const int ttAsterisk = (int)CSimpexToken.ETokenType.Multiplay;
+			const int ttSlash = (int)CSimpexToken.ETokenType.Divide;
 
 			m_Factor = new CSimpexFactor();
 			m_Factor.Parse(Executor, Parser, ref Token);

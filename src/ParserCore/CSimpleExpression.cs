@@ -11,8 +11,8 @@ namespace DalnoRel.Service.Parser.ParserCore
 
 		public override void Parse(CExecutor Executor, CExpressionParser Parser, ref CToken Token)
 		{
-			const int ttPlus = 19;
-			const int ttMinus = 20;
+			const int ttPlus = (int)CSimpexToken.ETokenType.Plus;
+			const int ttMinus = (int)CSimpexToken.ETokenType.Minus;
 
 			CExpressionNode OperationNode = null;
      
