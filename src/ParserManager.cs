@@ -446,7 +446,7 @@ namespace DalnoRel.Service.Parser
         {
             List<Point> wavePoints = new List<Point>();
 
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
             RunParser(CallFromEnum.Instrument, 0.0, 0.0, 0, this.mInput, mVariableName, ref wavePoints);
 
@@ -462,7 +462,7 @@ namespace DalnoRel.Service.Parser
             bool isSuccess = false;
             List<Point> wavePoints = new List<Point>();
 
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
             isSuccess = RunParser(CallFromEnum.Instrument, 0.0, 0.0, 0.0, this.mInput, mVariableName, ref wavePoints);
             for (int i = 0; i < wavePoints.Count; i++)
@@ -476,7 +476,7 @@ namespace DalnoRel.Service.Parser
         {
             bool isSuccess = false;
 
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
             isSuccess = RunParser(CallFromEnum.Screen, 0.0, 0.0, 0.0, this.mInput, mVariableName, ref points);
             // On failure, this builds a message for each grammar error that includes its position
@@ -501,7 +501,7 @@ namespace DalnoRel.Service.Parser
         /// </summary>
         public bool GeneratePoints(double frequency, double oneComponentDuration, double repeatCount, string formula, TimeInformation wavePreview, ref List<Point> points)
         {
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
 
             return RunParser(CallFromEnum.Screen, frequency, oneComponentDuration, repeatCount, this.mInput, mVariableName, ref points);
@@ -509,7 +509,7 @@ namespace DalnoRel.Service.Parser
 
         public bool GeneratePoints4Formula(double frequency, double oneComponentDuration, double repeatCount, string formula, TimeInformation wavePreview, ref List<Point> points)
         {
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData4Formula(formula, wavePreview, ref mInput, ref mVariableName);
 
             return RunParser4Formula(CallFromEnum.Screen, frequency, oneComponentDuration, repeatCount, this.mInput, mVariableName, wavePreview.StartTime, ref points);
@@ -517,7 +517,7 @@ namespace DalnoRel.Service.Parser
 
         public bool GeneratePoints(string formula, TimeInformation wavePreview, double offset, ref List<Point> points)
         {
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
 
             return RunParser(this.mInput, mVariableName, offset, ref points);
@@ -601,7 +601,7 @@ namespace DalnoRel.Service.Parser
         /// </summary>
         public bool CheckStatistics(string formula, TimeInformation wavePreview, ref FormulaStatistic formulaStatistic)
         {
-            mVariableName = string.Format("x");
+            mVariableName = "x";
             MakeInputData(formula, wavePreview, ref mInput, ref mVariableName);
 
             return RunStatistics(this.mInput, mVariableName, ref formulaStatistic);
@@ -1009,7 +1009,7 @@ namespace DalnoRel.Service.Parser
         {
             GetTracePoints(formula);
 
-            mVariableName = string.Format("x");
+            mVariableName = "x";
 
             if (mVariableListName == null)
             {
@@ -1017,8 +1017,8 @@ namespace DalnoRel.Service.Parser
             }
 
             mVariableListName.Clear();
-            mVariableListName.Add(string.Format("x"));
-            mVariableListName.Add(string.Format("V1"));
+            mVariableListName.Add("x");
+            mVariableListName.Add("V1");
 
             MakeTraceInputData(formula, wavePreview, ref mInput, ref mVariableListName);
             return RunTraceParser(this.mInput, ref mVariableListName, ref points);

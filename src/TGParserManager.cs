@@ -116,10 +116,6 @@ namespace DalnoRel.Service.Parser
         /// </summary>
         public void ParsingInputs(ExpressionEnum expression, string inputSignal)
         {
-            List<string> sScpi = new List<string>();
-
-            sScpi.Add(inputSignal);
-
             // The token starts as an Empty token because Parse takes it by ref and needs a
             // non-null starting value.
             TriggerParser.TGToken pToken = null;

@@ -121,7 +121,6 @@ namespace DalnoRel.Service.Parser.ParserCore
                 {
                     case "A_V1@":
                     default:
-                        TraceKey lKeyPhyLeft = new TraceKey(TraceEnum.eInstrumentId.A, GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V1);
                         if (traceDatas.ContainsKey(TraceEnum.eTraceId.V1))
                         {
                             points = traceDatas[TraceEnum.eTraceId.V1];
@@ -129,7 +128,6 @@ namespace DalnoRel.Service.Parser.ParserCore
                         break;
 
                     case "A_V2@":
-                        TraceKey lKeyPhyRight = new TraceKey(TraceEnum.eInstrumentId.A, GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V2);
                         if (traceDatas.ContainsKey(TraceEnum.eTraceId.V2))
                         {
                             points = traceDatas[TraceEnum.eTraceId.V2];
@@ -137,7 +135,6 @@ namespace DalnoRel.Service.Parser.ParserCore
                         break;
 
                     case "A_V3@":
-                        TraceKey lKeyLogLeft = new TraceKey(TraceEnum.eInstrumentId.A, GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V3);
                         if (traceDatas.ContainsKey(TraceEnum.eTraceId.V3))
                         {
                             points = traceDatas[TraceEnum.eTraceId.V3];
@@ -145,7 +142,6 @@ namespace DalnoRel.Service.Parser.ParserCore
                         break;
 
                     case "A_V4@":
-                        TraceKey lKeyLogRight = new TraceKey(TraceEnum.eInstrumentId.A, GlobalEnum.Mode.Scope, TraceEnum.eTraceId.V4);
                         if (traceDatas.ContainsKey(TraceEnum.eTraceId.V4))
                         {
                             points= traceDatas[TraceEnum.eTraceId.V4];

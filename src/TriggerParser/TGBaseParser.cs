@@ -758,7 +758,6 @@ namespace DalnoRel.Service.Parser.TriggerParser
 
         protected virtual void EndOfParsingReport()
         {
-            int ErrorCount = m_nErrorCount;
         }
 
         public virtual void Error(string Text)

@@ -284,9 +284,8 @@ namespace DalnoRel.Service.Parser.TriggerParser
                 {
                     i = System.Double.Parse(Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                catch (FormatException ex)
+                catch (FormatException)
                 {
-                    string strErr = ex.Message;
                     return System.Double.NaN;
                 }
             }
