@@ -201,13 +201,13 @@ namespace DalnoRel.Service.Parser.TriggerParser
         //The combination dictionary of the TGExpressions
         private KeyValuePair<string, int>[] COMBINATIONS = new[]
         {
-            new KeyValuePair<string, int>("AND", (int)TGToken.DetailTokenType.EvalAnd),
-		    new KeyValuePair<string, int>("OR", (int)TGToken.DetailTokenType.EvalOr),
-		    new KeyValuePair<string, int>("NOT", (int)TGToken.DetailTokenType.EvalNot),
-		    new KeyValuePair<string, int>("Delay", (int)TGToken.DetailTokenType.FuncDelay),
-		    new KeyValuePair<string, int>(",", (int)TGToken.DetailTokenType.CombinationComma),
-		    new KeyValuePair<string, int>("(", (int)TGToken.DetailTokenType.CombinationLeftParen),
-		    new KeyValuePair<string, int>(")", (int)TGToken.DetailTokenType.CombinationRightParen),	
+            new KeyValuePair<string, int>("AND", (int)TGToken.DetailTokenType.OperatorAnd),
+		    new KeyValuePair<string, int>("OR", (int)TGToken.DetailTokenType.OperatorOr),
+		    new KeyValuePair<string, int>("NOT", (int)TGToken.DetailTokenType.OperatorNot),
+		    new KeyValuePair<string, int>("Delay", (int)TGToken.DetailTokenType.OperatorDelay),
+		    new KeyValuePair<string, int>(",", (int)TGToken.DetailTokenType.OperatorComma),
+		    new KeyValuePair<string, int>("(", (int)TGToken.DetailTokenType.OperatorOpenBracket),
+		    new KeyValuePair<string, int>(")", (int)TGToken.DetailTokenType.OperatorCloseBracket),	
 		    
         };
 

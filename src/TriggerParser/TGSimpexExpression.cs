@@ -91,13 +91,13 @@ namespace DalnoRel.Service.Parser.TriggerParser
                         {
                             RootNode.NodeType = TGToken.DetailTokenType.OperatorDelay;
                             secondOperatorToken.TokenClass = TGToken.ETokenClass.Combination;
-                            secondOperatorToken.TokenType = (int)TGToken.DetailTokenType.OpenBrace;
+                            secondOperatorToken.TokenType = (int)TGToken.DetailTokenType.OperatorOpenBracket;
                         }
                     }
 
-                    if (((secondOperatorToken.TokenClass == TGToken.ETokenClass.Combination && secondOperatorToken.TokenType == (int)TGToken.DetailTokenType.OpenBrace)
-                        || (currentToken.TokenClass == TGToken.ETokenClass.Combination && currentToken.TokenType == (int)TGToken.DetailTokenType.OpenBrace
-                        || (operatorToken.TokenClass == TGToken.ETokenClass.Combination && operatorToken.TokenType == (int)TGToken.DetailTokenType.OpenBrace))))
+                    if (((secondOperatorToken.TokenClass == TGToken.ETokenClass.Combination && secondOperatorToken.TokenType == (int)TGToken.DetailTokenType.OperatorOpenBracket)
+                        || (currentToken.TokenClass == TGToken.ETokenClass.Combination && currentToken.TokenType == (int)TGToken.DetailTokenType.OperatorOpenBracket
+                        || (operatorToken.TokenClass == TGToken.ETokenClass.Combination && operatorToken.TokenType == (int)TGToken.DetailTokenType.OperatorOpenBracket))))
                     {
                         braceToken = getBraceToken(Parser, RootNode.NodeType);
                         m_RootNode.Childs.Add(braceToken);
@@ -125,8 +125,8 @@ namespace DalnoRel.Service.Parser.TriggerParser
         }
 
         /// <summary>
-        /// Recursively reads tokens up to the matching CloseBrace or EOF. Inside a delay group, the
-        /// last number seen becomes DelayTime; for example, "(A 2.5)" gives 2.5. Nested groups
+        /// Recursively reads tokens up to the matching close bracket or EOF. Inside a delay group,
+        /// the last number seen becomes DelayTime; for example, "(A 2.5)" gives 2.5. Nested groups
         /// inherit the delay type.
         /// </summary>
         private TGToken getBraceToken(TGExpressionParser Parser, TGToken.DetailTokenType nodeType)
@@ -139,7 +139,7 @@ namespace DalnoRel.Service.Parser.TriggerParser
             {
                 currentNode.NodeType = nodeType;
             }
-            while (braceToken.TokenType != (int)TGToken.DetailTokenType.CloseBrace && braceToken.TokenClass != TGToken.ETokenClass.EOF)
+            while (braceToken.TokenType != (int)TGToken.DetailTokenType.OperatorCloseBracket && braceToken.TokenClass != TGToken.ETokenClass.EOF)
             {
                 TGToken operandToken = new TGSimpexToken(TGToken.DetailTokenType.Empty);
                 operandToken.TokenClass = braceToken.TokenClass;
@@ -154,7 +154,7 @@ namespace DalnoRel.Service.Parser.TriggerParser
                 {
                     currentNode.NodeType = (TGToken.DetailTokenType)operandToken.TokenType;
                 }
-                else if (operandToken.TokenClass == TGToken.ETokenClass.Combination && operandToken.TokenType == (int)TGToken.DetailTokenType.OpenBrace)
+                else if (operandToken.TokenClass == TGToken.ETokenClass.Combination && operandToken.TokenType == (int)TGToken.DetailTokenType.OperatorOpenBracket)
                 {
                     currentNode.Childs.Add(getBraceToken(Parser, nodeType));
                 }

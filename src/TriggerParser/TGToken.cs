@@ -146,17 +146,6 @@ namespace DalnoRel.Service.Parser.TriggerParser
             Number,
             Array,
             EOF,
-
-            // The names the parsers use for the operators and brackets above.
-            EvalAnd = OperatorAnd,
-            EvalOr = OperatorOr,
-            EvalNot = OperatorNot,
-            FuncDelay = OperatorDelay,
-            CombinationComma = OperatorComma,
-            CombinationLeftParen = OperatorOpenBracket,
-            CombinationRightParen = OperatorCloseBracket,
-            OpenBrace = OperatorOpenBracket,
-            CloseBrace = OperatorCloseBracket,
         }
 
         public enum ETokenClass
