@@ -202,7 +202,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         {
             if (Token.TokenClass == CToken.ETokenClass.Number)
             {
-                Token.TokenType = (int)CToken.ETokenType.cNumber;
+                Token.TokenType = (int)CToken.ETokenType.FloatValue;
             }
         }
 
@@ -210,7 +210,7 @@ namespace DalnoRel.Service.Parser.ParserCore
         {
             if (Token.TokenClass == CToken.ETokenClass.Array)
             {
-                Token.TokenType = (int)CToken.ETokenType.cArray;
+                Token.TokenType = (int)CToken.ETokenType.ArrayValue;
             }
         }
 
@@ -848,7 +848,7 @@ namespace DalnoRel.Service.Parser.ParserCore
                 if ((bTokenFound == false))
                 {
                     Token.TokenClass = CToken.ETokenClass.EOF;
-                    Token.TokenType = (int)CToken.ETokenType.cEOF;
+                    Token.TokenType = (int)CToken.ETokenType.EndOfFile;
                     EndOfParsingReport();
                 }
             }

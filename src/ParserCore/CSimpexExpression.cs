@@ -3,7 +3,7 @@ namespace DalnoRel.Service.Parser.ParserCore
     /// <summary>
     /// Parses a simple expression, optionally followed by one comparison, power or modulo operator
     /// and a second operand. The result is a single binary node, so "a&lt;b&lt;c" is not chained. A
-    /// trailing cIf token wraps the result in a conditional.
+    /// trailing '?' token wraps the result in a conditional.
     /// </summary>
     class CSimpexExpression : CParseObject
     {
@@ -38,67 +38,67 @@ namespace DalnoRel.Service.Parser.ParserCore
 
             switch (Token.TokenType)
             {
-                case (int)CToken.ETokenType.cEqual1:
+                case (int)CSimpexToken.ETokenType.IsEqual:
                     m_Operation = CSimpexToken.ETokenType.IsEqual;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cInEqual:
+                case (int)CSimpexToken.ETokenType.IsNotEqual:
                     m_Operation = CSimpexToken.ETokenType.IsNotEqual;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsNotEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cLess:
+                case (int)CSimpexToken.ETokenType.IsLessAs:
                     m_Operation = CSimpexToken.ETokenType.IsLessAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsLess);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cBigger:
+                case (int)CSimpexToken.ETokenType.IsBiggerAs:
                     m_Operation = CSimpexToken.ETokenType.IsBiggerAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsBigger);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cBiggerOrEqual:
+                case (int)CSimpexToken.ETokenType.IsBiggerOrEqualAs:
                     m_Operation = CSimpexToken.ETokenType.IsBiggerOrEqualAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsBiggerOrEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cLessOrEqual:
+                case (int)CSimpexToken.ETokenType.IsLessOrEqualAs:
                     m_Operation = CSimpexToken.ETokenType.IsLessOrEqualAs;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.IsLessOrEqual);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cPower:
+                case (int)CSimpexToken.ETokenType.Power:
                     m_Operation = CSimpexToken.ETokenType.Power;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.Power);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cModulo:
+                case (int)CSimpexToken.ETokenType.Modulo:
                     m_Operation = CSimpexToken.ETokenType.Modulo;
                     OperationNode = new COperationNode(COperationNode.EOPERATION.Modulo);
                     Parser.GetNextToken(ref Token);
                     break;
 
-                case (int)CToken.ETokenType.cEOF:
+                case (int)CToken.ETokenType.EndOfFile:
                     break;
 
-                case (int)CToken.ETokenType.cEOL:
+                case (int)CToken.ETokenType.EndOfLine:
                     break;
 
-                case (int)CToken.ETokenType.cSemi1:
+                case (int)CSimpexToken.ETokenType.Comma:
                     break;
 
-                case (int)CToken.ETokenType.cSemi2:
+                case (int)CSimpexToken.ETokenType.Colon:
                     break;
 
-                case (int)CToken.ETokenType.cIf:
+                case (int)CSimpexToken.ETokenType.QuestionMark:
                     break;
 
                 // A close bracket ends the expression the same way EOF does.
@@ -107,7 +107,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 
                 default:
                     if ((Token.TokenClass == CToken.ETokenClass.Symbol) &&
-                                 (Token.TokenType == (int)CToken.ETokenType.cNone))
+                                 (Token.TokenType == (int)CToken.ETokenType.NullValue))
                     {
                         // The symbol's character code goes into the message in hex, so characters
                         // that cannot be printed can still be identified.
@@ -147,7 +147,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 
             // The conditional is checked after any operator, so it applies to the whole
             // comparison.
-            if (Token.TokenType == (int)CToken.ETokenType.cIf)
+            if (Token.TokenType == (int)CSimpexToken.ETokenType.QuestionMark)
             {
                 m_SimpexIf = new CSimpexIf(this);
                 m_SimpexIf.Parse(Executor, Parser, ref Token);

@@ -39,33 +39,7 @@ namespace DalnoRel.Service.Parser.ParserCore
 			ArrayValue		  = 13,
 			ttKeyword		   = 14,
 
-			EndOfTokenTypeValue,
-
-			/// <summary>
-			/// The codes the expression tokenizer gives: 0 for a symbol that is not registered,
-			/// the class codes for end of line and end of file, the number and array codes, and
-			/// the CSimpexToken codes of CExpressionParser's combinations.
-			/// </summary>
-			cNone			   = NullValue,
-			cEOL				= EndOfLine,
-			cEOF				= EndOfFile,
-			cNumber			 = FloatValue,
-			cArray			  = ArrayValue,
-			cIf				 = (int)CSimpexToken.ETokenType.QuestionMark,
-			cPower			  = (int)CSimpexToken.ETokenType.Power,
-			cModulo			 = (int)CSimpexToken.ETokenType.Modulo,
-			cLess			   = (int)CSimpexToken.ETokenType.IsLessAs,
-			cBigger			 = (int)CSimpexToken.ETokenType.IsBiggerAs,
-			cLessOrEqual		= (int)CSimpexToken.ETokenType.IsLessOrEqualAs,
-			cBiggerOrEqual	  = (int)CSimpexToken.ETokenType.IsBiggerOrEqualAs,
-			cEqual1			 = (int)CSimpexToken.ETokenType.IsEqual,
-			cInEqual			= (int)CSimpexToken.ETokenType.IsNotEqual,
-			/// <summary>
-			/// The separators that end an expression: ',' between function arguments and ':'
-			/// between the branches of a conditional.
-			/// </summary>
-			cSemi1			  = (int)CSimpexToken.ETokenType.Comma,
-			cSemi2			  = (int)CSimpexToken.ETokenType.Colon
+			EndOfTokenTypeValue
 		}
 
 		public const char	SYMBOL_ANGLE_BRACKET_OPEN  = '<';
