@@ -744,8 +744,8 @@ namespace DalnoRel.Service.Parser
                                 double oneCycleDuration = 1.0 / frequency;
                                 for (double i = range.MinValue; i < range.MaxValue; i += range.Step)
                                 {
-                                    if (i <= range.MinValue + (oneCycleDuration * 3)
-                                        || i >= range.MinValue + (oneComponentDuration - (oneCycleDuration * 3)))
+                                    if (i <= range.MinValue + (oneCycleDuration * ShowRepeatCountWidth)
+                                        || i >= range.MinValue + (oneComponentDuration - (oneCycleDuration * ShowRepeatCountWidth)))
                                     {
                                         expContainer.ChangeValue(i);
                                         executor.Execute(ref wavePoints);
@@ -814,8 +814,8 @@ namespace DalnoRel.Service.Parser
                                 double oneCycleDuration = 1.0 / frequency;
                                 for (double i = range.MinValue; i < range.MaxValue; i += range.Step)
                                 {
-                                    if (i <= range.MinValue + (oneCycleDuration * 3)
-                                        || i >= range.MinValue + (oneComponentDuration - (oneCycleDuration * 3)))
+                                    if (i <= range.MinValue + (oneCycleDuration * ShowRepeatCountWidth)
+                                        || i >= range.MinValue + (oneComponentDuration - (oneCycleDuration * ShowRepeatCountWidth)))
                                     {
                                         expContainer.ChangeValue(i);
                                         executor.Execute(StartTime, ref wavePoints);
@@ -1197,21 +1197,21 @@ namespace DalnoRel.Service.Parser
         private void GenerateCategoryItems(ref List<TraceEnum.eChannelId> moduleList, TraceEnum.eCategoryId categoryId, ref List<string> formulaLists)
         {
             string[] input = null;
-            List<string> wenQuestionParam = new List<string>();
+            List<string> channelNames = new List<string>();
             int subStratValue = 1;
             int maxWhile = moduleList.Count;
             int moduleListCount = 0;
             foreach (TraceEnum.eChannelId item in moduleList)
             {
-                string fileName = TraceEnum.Instance.GetChannelAbbreviationString(item);
+                string abbreviation = TraceEnum.Instance.GetChannelAbbreviationString(item);
                 switch (categoryId)
                 {
                     case TraceEnum.eCategoryId.CURRENT:
-                        wenQuestionParam.Add("I" + fileName);
+                        channelNames.Add("I" + abbreviation);
                         break;
 
                     case TraceEnum.eCategoryId.POWER:
-                        wenQuestionParam.Add("P" + fileName);
+                        channelNames.Add("P" + abbreviation);
                         break;
 
                     case TraceEnum.eCategoryId.Charge:
@@ -1220,11 +1220,11 @@ namespace DalnoRel.Service.Parser
                         // example "=QA (Charge A)" if the abbreviation is "A".
                         if (moduleListCount == 0)
                         {
-                            wenQuestionParam.Add("Q" + fileName + " (Charge " + fileName + ")");
+                            channelNames.Add("Q" + abbreviation + " (Charge " + abbreviation + ")");
                         }
                         else
                         {
-                            wenQuestionParam.Add("Q" + fileName);
+                            channelNames.Add("Q" + abbreviation);
                         }
                         // Setting this for any channel makes the whole list produce only
                         // single-item formulas. This is also true when the categories are mixed,
@@ -1236,11 +1236,11 @@ namespace DalnoRel.Service.Parser
                     case TraceEnum.eCategoryId.Energy:
                         if (moduleListCount == 0)
                         {
-                            wenQuestionParam.Add("E" + fileName + " (Energy " + fileName + ")");
+                            channelNames.Add("E" + abbreviation + " (Energy " + abbreviation + ")");
                         }
                         else
                         {
-                            wenQuestionParam.Add("E" + fileName);
+                            channelNames.Add("E" + abbreviation);
                         }
                         maxWhile = 1;
                         subStratValue = 0;
@@ -1249,11 +1249,11 @@ namespace DalnoRel.Service.Parser
                     case TraceEnum.eCategoryId.Joule:
                         if (moduleListCount == 0)
                         {
-                            wenQuestionParam.Add("J" + fileName + " (Joule " + fileName + ")");
+                            channelNames.Add("J" + abbreviation + " (Joule " + abbreviation + ")");
                         }
                         else
                         {
-                            wenQuestionParam.Add("J" + fileName);
+                            channelNames.Add("J" + abbreviation);
                         }
                         maxWhile = 1;
                         subStratValue = 0;
@@ -1262,11 +1262,11 @@ namespace DalnoRel.Service.Parser
                     case TraceEnum.eCategoryId.Resistance:
                         if (moduleListCount == 0)
                         {
-                            wenQuestionParam.Add("R" + fileName + " (Resistance " + fileName + ")");
+                            channelNames.Add("R" + abbreviation + " (Resistance " + abbreviation + ")");
                         }
                         else
                         {
-                            wenQuestionParam.Add("R" + fileName);
+                            channelNames.Add("R" + abbreviation);
                         }
                         maxWhile = 1;
                         subStratValue = 0;
@@ -1275,16 +1275,16 @@ namespace DalnoRel.Service.Parser
                     case TraceEnum.eCategoryId.VOLTAGE:
                     case TraceEnum.eCategoryId.dBm:
                     default:
-                        wenQuestionParam.Add("V" + fileName);
+                        channelNames.Add("V" + abbreviation);
                         break;
                 }
                 moduleListCount = moduleListCount + 1;
             }
 
-            input = new string[wenQuestionParam.Count];
-            for (int i = 0; i < wenQuestionParam.Count; i++)
+            input = new string[channelNames.Count];
+            for (int i = 0; i < channelNames.Count; i++)
             {
-                input[i] = wenQuestionParam[i];
+                input[i] = channelNames[i];
             }
 
             // Combination sizes run from maxWhile down to subStratValue + 1, so larger sums come
@@ -1294,11 +1294,11 @@ namespace DalnoRel.Service.Parser
             // Sizes above 4 match no case and add nothing.
             for (int j = maxWhile; j > subStratValue; j--)
             {
-                Combinations<string> V4Words = new Combinations<string>(input, j);
+                Combinations<string> combinations = new Combinations<string>(input, j);
                 switch (j)
                 {
                     case 4:
-                        foreach (IList<string> item in V4Words)
+                        foreach (IList<string> item in combinations)
                         {
                             formulaLists.Add(string.Format("={0}+{1}+{2}+{3}", item[0], item[1], item[2], item[3]));
                         }
@@ -1309,7 +1309,7 @@ namespace DalnoRel.Service.Parser
                         // 4-channel sum and the pairs are still listed.
                         if (moduleList.Count != 4)
                         {
-                            foreach (IList<string> item in V4Words)
+                            foreach (IList<string> item in combinations)
                             {
                                 formulaLists.Add(string.Format("={0}+{1}+{2}", item[0], item[1], item[2]));
                             }
@@ -1317,14 +1317,14 @@ namespace DalnoRel.Service.Parser
                         break;
 
                     case 2:
-                        foreach (IList<string> item in V4Words)
+                        foreach (IList<string> item in combinations)
                         {
                             formulaLists.Add(string.Format("={0}+{1}", item[0], item[1]));
                         }
                         break;
 
                     case 1:
-                        foreach (IList<string> item in V4Words)
+                        foreach (IList<string> item in combinations)
                         {
                             formulaLists.Add(string.Format("={0}", item[0]));
                         }
